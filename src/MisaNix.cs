@@ -104,10 +104,9 @@ namespace MisaNix
                         // form, and nulls are dropped so that only set fields appear.
                         if ((prop.GetValue(req) != null) & (prop.Name != "selector"))
                         {
-                            // HtmlEncode escapes HTML entities (&, <, >, quotes) but not URL
-                            // syntax. A value of "a&b" becomes "a&amp;b", which still holds a raw
-                            // '&' that splits the query string.
-                            string propValueStr = WebUtility.HtmlEncode(prop.GetValue(req).ToString());
+                            // UrlEncode escapes URL syntax, so a value of "a&b" becomes "a%26b"
+                            // and a '+' in base64 content is sent as "%2B", not read as a space.
+                            string propValueStr = WebUtility.UrlEncode(prop.GetValue(req).ToString());
 
                             // The property name is used as the key exactly as declared, for
                             // example "contentType=text/plain".
