@@ -185,7 +185,6 @@ namespace MisaNix.Models
             this.httpMethods = httpMethods;
             this.contentTypes = contentTypes;
             this.signatureTypes = signatureTypes;
-            this.signatureAlgorithms = signatureAlgorithms;
             this.selectorAvailable = selectorAvailable;
             this.hashAlgorithms = hashAlgorithms;
             this.signatureAlgorithms = signatureAlgorithms;
